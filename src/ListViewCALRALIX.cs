@@ -1593,8 +1593,8 @@ namespace ListViewCALRALIXControl
             // A double-click on a column boundary auto-fits the width. Each row's text in column
             // selectHeaderIndex is measured with the grid font and padded by 4 px, plus ICON_WIDTH
             // for column 0, so the widest text at 96 px in column 3 gives 100. The width is
-            // written to Header.Items[mouseOverHeaderIndex]. A result of exactly 4, when all texts
-            // measure 0 px, becomes 1; with no rows Max stays 0.
+            // written to that same column. A result of exactly 4, when all texts measure 0 px,
+            // becomes 1; with no rows Max stays 0.
             if (mouseStatus == MOUSE_HEADER_RESIZE)
             {
                 Graphics g = Graphics.FromHwnd(ContentsPanel.Handle);
@@ -1603,13 +1603,13 @@ namespace ListViewCALRALIXControl
                 foreach (var item in Items)
                 {
                     Size size = TextRenderer.MeasureText(g, item.SubItems[selectHeaderIndex].Text, font_Base);
-                    if (size.Width + 4 > Max)
+                    if (size.Width + 4 + (selectHeaderIndex == 0 ? ICON_WIDTH : 0) > Max)
                     {
                         Max = size.Width + 4 + (selectHeaderIndex == 0 ? ICON_WIDTH : 0);
                     }
                 }
 
-                Header.Items[mouseOverHeaderIndex].Width = 4 == Max ? 1 : Max;
+                Header.Items[selectHeaderIndex].Width = 4 == Max ? 1 : Max;
 
                 hScroll_Set();
 

@@ -27,22 +27,22 @@ namespace ListViewCALRALIXControl
              Account_credit, Subaccount_credit, Department_credit, Ctax_credit);
         }
         /// <summary>
-        /// Returns true when any single field is null, empty or whitespace, not only when all are;
-        /// an entry with every field filled except Ctax_credit counts as blank.
+        /// Returns true only when every field is null, empty or whitespace; an entry with any one
+        /// field filled is not blank.
         /// </summary>
         public bool IsBlank()
         {
-            return (string.IsNullOrWhiteSpace(Date) ||
-             string.IsNullOrWhiteSpace(Amount) ||
-             string.IsNullOrWhiteSpace(Company) ||
-             string.IsNullOrWhiteSpace(Suummary) ||
-             string.IsNullOrWhiteSpace(Account_debit) ||
-             string.IsNullOrWhiteSpace(Subaccount_debit) ||
-             string.IsNullOrWhiteSpace(Department_debit) ||
-             string.IsNullOrWhiteSpace(Ctax_debit) ||
-             string.IsNullOrWhiteSpace(Account_credit) ||
-             string.IsNullOrWhiteSpace(Subaccount_credit) ||
-             string.IsNullOrWhiteSpace(Department_credit) ||
+            return (string.IsNullOrWhiteSpace(Date) &&
+             string.IsNullOrWhiteSpace(Amount) &&
+             string.IsNullOrWhiteSpace(Company) &&
+             string.IsNullOrWhiteSpace(Suummary) &&
+             string.IsNullOrWhiteSpace(Account_debit) &&
+             string.IsNullOrWhiteSpace(Subaccount_debit) &&
+             string.IsNullOrWhiteSpace(Department_debit) &&
+             string.IsNullOrWhiteSpace(Ctax_debit) &&
+             string.IsNullOrWhiteSpace(Account_credit) &&
+             string.IsNullOrWhiteSpace(Subaccount_credit) &&
+             string.IsNullOrWhiteSpace(Department_credit) &&
              string.IsNullOrWhiteSpace(Ctax_credit));
         }
 
