@@ -104,10 +104,10 @@ sealed class TestHost : IDisposable
         set => System.Windows.Forms.Clipboard.SetText(value);
     }
 
-    /// <summary>Raises the control's KeyDown, as a key press does.</summary>
-    public void Key(Keys keys)
+    /// <summary>Raises KeyDown on the grid, or on the open editor, as a key press does.</summary>
+    public void Key(Keys keys, bool toEditor = false)
     {
-        typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Grid, new object[] { new KeyEventArgs(keys) });
+        typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(toEditor ? Editor : Grid, new object[] { new KeyEventArgs(keys) });
         Pump();
     }
 
