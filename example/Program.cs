@@ -35,7 +35,7 @@ namespace ListViewCALRALIXExample
             Text = "ListViewCALRALIX";
             Size = new Size(1200, 400);
 
-            var underline = new UnderlineLabel() { Text = "出力対象のみ", AutoSize = true, Padding = new Padding(0, 6, 0, 0) };
+            var underline = new UnderlineLabel() { Text = "出力対象のみ", AutoSize = true, Margin = new Padding(3, 8, 3, 0) };
             underline.Click += (s, e) => underline.Checked = !underline.Checked;
             var bar = new FlowLayoutPanel() { Dock = DockStyle.Top, Height = 32 };
             bar.Controls.Add(underline);
