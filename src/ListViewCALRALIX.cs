@@ -111,7 +111,8 @@ namespace ListViewCALRALIXControl
                             // isLock is a plain flag shared with CalralixFile_FileUpdateEvent and the
                             // batch branch below. Whoever finds it set sleeps in 1 ms steps until
                             // it clears, then sets it around its own change to SaveTaskList and
-                            // clears it afterwards.
+                            // clears it afterwards. Two threads can pass the check together, so each
+                            // change itself is also made under lock (SaveTaskList).
                             if (isLock)
                             {
                                 // 削除をロック中
@@ -127,7 +128,7 @@ namespace ListViewCALRALIXControl
                             isLock = true;
                             // Removes the first list entry matching Data, the entry that was read
                             // from index 0 and has just been saved.
-                            SaveTaskList.Remove(Data);
+                            lock (SaveTaskList) { SaveTaskList.Remove(Data); }
                             isLock = false;
                         }
                         else
@@ -193,7 +194,7 @@ namespace ListViewCALRALIXControl
                                 isLock = true;
                                 foreach (FileChangeData Data in kvp.Value)
                                 {
-                                    SaveTaskList.Remove(Data);
+                                    lock (SaveTaskList) { SaveTaskList.Remove(Data); }
                                 }
                                 isLock = false;
                             }
@@ -586,7 +587,7 @@ namespace ListViewCALRALIXControl
                 }
             }
             isLock = true;
-            SaveTaskList.Add(e.UpData);
+            lock (SaveTaskList) { SaveTaskList.Add(e.UpData); }
             isLock = false;
         }
 
