@@ -130,7 +130,7 @@ sealed class TestHost : IDisposable
     /// <summary>A single click: one that follows another too soon would be a double-click.</summary>
     public void Click(Point p, Keys modifiers = Keys.None, int button = 1)
     {
-        Pump((int)(lastClick.AddMilliseconds(SystemInformation.DoubleClickTime + 50) - DateTime.Now).TotalMilliseconds);
+        WaitPastDoubleClick();
         Move(p);
         ModifierDown(modifiers, true);
         X.Button(button, true);
@@ -154,9 +154,12 @@ sealed class TestHost : IDisposable
 
     private static DateTime lastClick;
 
+    /// <summary>Waits until a press can no longer make a double-click with the last one.</summary>
+    private static void WaitPastDoubleClick() => Pump((int)(lastClick.AddMilliseconds(SystemInformation.DoubleClickTime + 50) - DateTime.Now).TotalMilliseconds);
+
     public void Drag(Point from, Point to)
     {
-        Pump((int)(lastClick.AddMilliseconds(SystemInformation.DoubleClickTime + 50) - DateTime.Now).TotalMilliseconds);
+        WaitPastDoubleClick();
         Move(from);
         X.Button(1, true);
         Pump();
