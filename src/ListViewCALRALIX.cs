@@ -105,14 +105,15 @@ namespace ListViewCALRALIXControl
                             // list; with 3 pending entries, three passes are needed and each
                             // raises SaveEvent once.
                             List<FileChangeData> UpData = new List<FileChangeData>();
-                            FileChangeData Data = SaveTaskList[0];
+                            FileChangeData Data; lock (SaveTaskList) { Data = SaveTaskList[0]; }
                             UpData.Add(Data);
                             Save(UpData);
                             // isLock is a plain flag shared with CalralixFile_FileUpdateEvent and the
                             // batch branch below. Whoever finds it set sleeps in 1 ms steps until
                             // it clears, then sets it around its own change to SaveTaskList and
                             // clears it afterwards. Two threads can pass the check together, so each
-                            // change itself is also made under lock (SaveTaskList).
+                            // change to SaveTaskList and each read of an entry is made under
+                            // lock (SaveTaskList).
                             if (isLock)
                             {
                                 // 削除をロック中
@@ -138,6 +139,7 @@ namespace ListViewCALRALIXControl
                             // [1st, 3rd] and B → [2nd].
                             Dictionary<string, List<FileChangeData>> HashList = new Dictionary<string, List<FileChangeData>>();
 
+                            lock (SaveTaskList)
                             for (int i = 0; i < MaxCount; i++)
                             {
                                 string path = SaveTaskList[i].FilePath;
