@@ -3917,10 +3917,10 @@ namespace ListViewCALRALIXControl
                 int toX = 0;
                 int toY = 0;
 
-                // With Shift held (except for Enter), moves start from the range's moving end, so
-                // the range grows from the fixed active cell; otherwise they start from the active
-                // cell.
-                if ((e.Modifiers & Keys.Shift) == Keys.Shift && e.KeyCode != Keys.Return)
+                // With Shift held (except for Enter and Tab), moves start from the range's moving
+                // end, so the range grows from the fixed active cell; otherwise they start from the
+                // active cell.
+                if ((e.Modifiers & Keys.Shift) == Keys.Shift && e.KeyCode != Keys.Return && e.KeyCode != Keys.Tab)
                 {
                     if (SelectedSftPos.X == -1 && SelectedSftPos.Y == -1)
                     {
@@ -4242,11 +4242,11 @@ namespace ListViewCALRALIXControl
                 }
 
                 //Shiftが押されているかどうか
-                if ((e.Modifiers & Keys.Shift) == Keys.Shift && e.KeyCode != Keys.Return)
+                if ((e.Modifiers & Keys.Shift) == Keys.Shift && e.KeyCode != Keys.Return && e.KeyCode != Keys.Tab)
                 {
-                    // Shift (except with Enter) updates the live range from the active cell to the
-                    // target, and the last SetFromTo argument is true only when this starts a new
-                    // range. Other moves collapse everything to the single target cell and raise
+                    // Shift (except with Enter and Tab) updates the live range from the active cell
+                    // to the target, and the last SetFromTo argument is true only when this starts a
+                    // new range. Other moves collapse everything to the single target cell and raise
                     // SelectedChanged.
                     bool flg = SelectedSftPos.X == -1 && SelectedSftPos.Y == -1;
                     SelectedSftPos.X = toX;
@@ -4322,14 +4322,15 @@ namespace ListViewCALRALIXControl
         /// <param name="e"></param>
         private void ListViewCALRALIX_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
-            // Arrow keys are marked as input keys; otherwise Windows Forms would use them for
-            // focus navigation and KeyDown would not receive them.
+            // Arrow keys and Tab (with or without Shift) are marked as input keys; otherwise
+            // Windows Forms would use them for focus navigation and KeyDown would not receive them.
             switch (e.KeyCode)
             {
                 case Keys.Up:
                 case Keys.Down:
                 case Keys.Left:
                 case Keys.Right:
+                case Keys.Tab:
                     e.IsInputKey = true;
                     break;
                 default:

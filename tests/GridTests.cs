@@ -196,11 +196,14 @@ public class GridTests
             g.EnterMode = ListViewCALRALIX.EnterDirection.Horizontal;
             foreach (var item in g.Header.Items.Where(n => n.Index >= 3 && n.Index != 5)) { item.TabStop = false; }
 
-            g.SetCell(1, 0);
+            host.Click(1, 0);
             host.Key(Keys.Return);
             Assert.Equal(2, g.SelectedItems[0].X);
-            host.Key(Keys.Tab);
+            host.Type(0xFF09); // Tab
             Assert.Equal(5, g.SelectedItems[0].X);
+            host.Key(Keys.Shift | Keys.Tab);
+            Assert.Equal(2, g.SelectedItems[0].X);
+            host.Key(Keys.Tab);
             host.Key(Keys.Return);
             Assert.Equal(new Point(0, 1), new Point(g.SelectedItems[0].X, g.SelectedItems[0].Y));
 

@@ -1,7 +1,8 @@
 /*
  * Test helper: a Form hosting the grid the way the example does (13 columns, rows for image files
  * made in a temp folder), with real mouse and keyboard input sent to Xvfb through XTest, and keys
- * raised through the control's KeyDown.
+ * raised through the control's KeyDown. Pump runs Application's own message loop, so real keys pass
+ * PreProcessMessage (input keys, dialog keys) as in a host.
  */
 using System;
 using System.Collections.Generic;
@@ -196,12 +197,12 @@ sealed class TestHost : IDisposable
 
     public static void Pump(int ms = 120)
     {
-        var end = DateTime.Now.AddMilliseconds(ms);
-        while (DateTime.Now < end)
-        {
-            Application.DoEvents();
-            Thread.Sleep(5);
-        }
+        var context = new ApplicationContext();
+        var timer = new System.Windows.Forms.Timer() { Interval = Math.Max(ms, 1) };
+        timer.Tick += (s, e) => { timer.Stop(); context.ExitThread(); };
+        timer.Start();
+        Application.Run(context);
+        timer.Dispose();
     }
 
     public void Dispose()
