@@ -4566,6 +4566,8 @@ namespace ListViewCALRALIXControl
             item.DataType = ParentItem.DataType;
             item.DataTypeSub = ParentItem.DataTypeSub;
             item.SubItems[0].CalralixFile = ParentItem.SubItems[0].CalralixFile;
+            item.SubItems[0].IsFileCell = IsFileCell;
+            item.ErrProcessing += lvsi_ErrProcessing;
 
             item.CalralixFile = ParentItem.SubItems[0].CalralixFile;
             item.CalralixFile.InsertRecord(ParentItem.UID, item.UID);

@@ -159,14 +159,19 @@ public class ModelTests
         {
             File.Delete(Path.Combine(host.Folder, "b.jpg"));
             host.Grid.SetCell(0, 2);
-            host.Key(Keys.F2);
-            host.Editor.Text = "new.jpg";
-            host.Key(Keys.Return, true);
-            Assert.Equal("ファイルが削除、または移動されています。", host.Banner);
-            Assert.Equal("b.jpg", host.Text(0, 2));
+            host.Key(Keys.Control | Keys.I); // row 3: a child row of b.jpg
+            foreach (int y in new[] { 2, 3 })
+            {
+                host.Grid.SetCell(0, y);
+                host.Key(Keys.F2);
+                host.Editor.Text = "new.jpg";
+                host.Key(Keys.Return, true);
+                Assert.Equal("ファイルが削除、または移動されています。", host.Banner);
+                Assert.Equal("b.jpg", host.Text(0, y));
+            }
 
-            host.Grid.Items[3].SubItems[0].Text = "c2.jpg";
-            Assert.Equal("r3/0/c2.jpg", string.Join(",", host.Flush().Select(d => $"{d.UID}/{d.Column}/{d.Value}")));
+            host.Grid.Items[4].SubItems[0].Text = "c2.jpg";
+            Assert.Equal("r3/0/c2.jpg", string.Join(",", host.Flush().Where(d => d.Kind == FileChangeKind.Cell).Select(d => $"{d.UID}/{d.Column}/{d.Value}")));
         }
     }
 
