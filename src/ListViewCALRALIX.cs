@@ -1807,11 +1807,13 @@ namespace ListViewCALRALIXControl
                     minx += Header.Items[x].Width;
                 }
 
-                // Shift-click stretches the range from the active cell SelectedItems[0] to the
-                // clicked cell and stores the clicked cell as the moving end. SelectedChanged is
-                // not raised on this path.
+                // Shift-click stores the clicked cell as the moving end, then stretches the range
+                // from the active cell SelectedItems[0] to it, so a RangeChangeEvent handler sees
+                // the live range. SelectedChanged is not raised on this path.
                 if ((ModifierKeys & Keys.Shift) == Keys.Shift)//Shiftが押されているか
                 {
+                    SelectedSftPos.X = sx;
+                    SelectedSftPos.Y = sy;
                     if (SelectedItems.Count != 0)
                     {
                         SelectedItemsRange.SetFromTo(SelectedItems[0].X, SelectedItems[0].Y, sx, sy, false);
@@ -1820,8 +1822,6 @@ namespace ListViewCALRALIXControl
                     {
                         AddSelectCell(SelectedItems, sx, sy);
                     }
-                    SelectedSftPos.X = sx;
-                    SelectedSftPos.Y = sy;
                 }
                 else if ((ModifierKeys & Keys.Control) == Keys.Control)//Controlが押されているか
                 {

@@ -10,8 +10,9 @@ public class SelectionTests
         using (var host = new TestHost())
         {
             int ranges = 0;
-            host.Grid.RangeChangeEvent += (s, e) => ranges++;
+            double? sum = null;
             var g = host.Grid;
+            g.RangeChangeEvent += (s, e) => { ranges++; sum = g.MoneyCalc(); };
 
             host.Click(3, 2);
             Assert.Single(g.SelectedItems);
@@ -24,6 +25,7 @@ public class SelectionTests
             Assert.Equal(3, g.SelectedItemsRange.To.X);
             Assert.Equal(2, g.SelectedItemsRange.To.Y);
             Assert.Equal(1, ranges);
+            Assert.Equal(1500 + 300 + 22000, sum);
 
             host.Click(5, 3, Keys.Control);
             Assert.Equal(2, g.SelectedItems.Count);
