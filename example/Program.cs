@@ -71,6 +71,7 @@ namespace ListViewCALRALIXExample
             grid.BatchCreate += (s, e) => Console.WriteLine("BatchCreate " + s);
             grid.CalcEvent += (s, e) => ShowTotal();
             grid.SelectedChanged += (s, e) => ShowTotal();
+            grid.RangeChangeEvent += (s, e) => ShowTotal();
             Deactivate += (s, e) => grid.Deactivate();
             FormClosing += (s, e) => grid.ListViewCALRALIXEnd();
         }
