@@ -11,7 +11,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows.Forms;
 using ListViewCALRALIXControl;
 
@@ -198,7 +197,7 @@ sealed class TestHost : IDisposable
     public static void Pump(int ms = 120)
     {
         var context = new ApplicationContext();
-        var timer = new System.Windows.Forms.Timer() { Interval = Math.Max(ms, 1) };
+        var timer = new Timer() { Interval = Math.Max(ms, 1) };
         timer.Tick += (s, e) => { timer.Stop(); context.ExitThread(); };
         timer.Start();
         Application.Run(context);
