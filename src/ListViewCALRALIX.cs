@@ -339,18 +339,24 @@ namespace ListViewCALRALIXControl
             // Blocks the caller until SaveTaskList is empty, polling every 10 ms on a pool thread.
             // Because the save loop removes an entry only after its SaveEvent call returns, an
             // empty list means every queued change has been handed on. AppEnd is not touched, so
-            // the save loop keeps running afterwards.
+            // the save loop keeps running afterwards. If the save loop has ended, the wait stops
+            // too; when a save threw, Wait rethrows that error as an AggregateException, as in
+            // ListViewCALRALIXEnd, since the entries left queued will never be saved.
             Task.Run(() =>
             {
                 while (true)
                 {
-                    if (SaveTaskList.Count == 0)
+                    if (SaveTaskList.Count == 0 || SaveTask.IsCompleted)
                     {
                         break;
                     }
                     System.Threading.Thread.Sleep(10);
                 }
             }).Wait();
+            if (SaveTask.IsFaulted)
+            {
+                SaveTask.Wait();
+            }
         }
 
         /// <summary>

@@ -219,6 +219,24 @@ public class ModelTests
     }
 
     [Fact]
+    public void ASaveThatThrowsEndsTheSaveLoopAndSaveCompleteRethrowsIt()
+    {
+        var host = new TestHost();
+        try
+        {
+            host.Grid.SaveEvent += (s, e) => { throw new IOException("disk full"); };
+            host.Grid.Items[0].SubItems[5].Text = "x";
+            var complete = System.Threading.Tasks.Task.Run(() => host.Grid.SaveComplete());
+            Assert.True(((IAsyncResult)complete).AsyncWaitHandle.WaitOne(5000));
+            Assert.IsType<IOException>(complete.Exception.Flatten().InnerException);
+        }
+        finally
+        {
+            Assert.Throws<AggregateException>(() => host.Dispose());
+        }
+    }
+
+    [Fact]
     public void FindReplaceAndMoneyCalcWorkOnTheSelection()
     {
         using (var host = new TestHost())

@@ -206,10 +206,16 @@ sealed class TestHost : IDisposable
 
     public void Dispose()
     {
-        Grid.ListViewCALRALIXEnd();
-        Form.Close();
-        Form.Dispose();
-        Directory.Delete(Folder, true);
+        try
+        {
+            Grid.ListViewCALRALIXEnd();
+        }
+        finally
+        {
+            Form.Close();
+            Form.Dispose();
+            Directory.Delete(Folder, true);
+        }
     }
 
     /// <summary>XTest input to the X server the tests run on.</summary>
