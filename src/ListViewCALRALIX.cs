@@ -1730,13 +1730,17 @@ namespace ListViewCALRALIXControl
                 if (selx == 0 && IsFileCell)
                 {
                     // With a file column, column 0 sorts by each row's Text. For equal texts the
-                    // comparer never returns 0 and always puts the lower DataIndex first, in both
-                    // directions; for example, DataIndex 3 comes before 7.
+                    // comparer puts the lower DataIndex first, in both directions; for example,
+                    // DataIndex 3 comes before 7. A row compared with itself gives 0.
                     Items.Sort((a, b) =>
                     {
                         if (a.Text == b.Text)
                         {
-                            if (a.DataIndex <= b.DataIndex)
+                            if (a.DataIndex == b.DataIndex)
+                            {
+                                return 0;
+                            }
+                            if (a.DataIndex < b.DataIndex)
                             {
                                 return -1;
                             }

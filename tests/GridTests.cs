@@ -149,6 +149,26 @@ public class GridTests
     }
 
     [Fact]
+    public void FileColumnSortKeepsTheLineOrderOfRowsThatShareAFile()
+    {
+        using (var host = new TestHost(false))
+        {
+            // The summaries first sort the file's lines 0–16 into this order.
+            int[] order = { 0, 12, 4, 1, 5, 2, 6, 13, 16, 7, 9, 11, 3, 14, 8, 10, 15 };
+            for (int line = 0; line < order.Length; line++)
+            {
+                host.AddRow("a.jpg", "r" + line, "", "2030-03-04", "100", "ABC", "s" + Array.IndexOf(order, line).ToString("00"));
+            }
+            host.Grid.ItemAddEnd();
+
+            host.Click(host.CellPoint(4, -1));
+            Assert.Equal(order, host.Grid.Items.Select(r => r.DataIndex));
+            host.Click(host.CellPoint(0, -1));
+            Assert.Equal(Enumerable.Range(0, order.Length), host.Grid.Items.Select(r => r.DataIndex));
+        }
+    }
+
+    [Fact]
     public void DragOnAColumnEdgeResizesIt()
     {
         using (var host = new TestHost())
