@@ -1268,6 +1268,7 @@ namespace ListViewCALRALIXControl
         #endregion IME LParam
 
         private IntPtr himc = IntPtr.Zero;
+        private IntPtr hIMC2 = IntPtr.Zero;
 
         /// <summary>
         /// Hand-off flags set by EditTextBox_KeyDown. ReleaseEdit copies isEnter into isEdit, so
@@ -2540,12 +2541,15 @@ namespace ListViewCALRALIXControl
 
                     base.WndProc(ref m);
                     break;
-                // Each time this message arrives, a new input context is created with
-                // ImmCreateContext and associated with this window using IACE_DEFAULT before
-                // default processing.
+                // The first time this message arrives, an input context is created with
+                // ImmCreateContext and kept; each time, it is associated with this window using
+                // IACE_DEFAULT before default processing.
                 case WM_IME_SETCONTEXT:
                     //IMEを取得するために無いとだめだった
-                    var hIMC2 = ImmCreateContext();
+                    if (hIMC2 == IntPtr.Zero)
+                    {
+                        hIMC2 = ImmCreateContext();
+                    }
                     ImmAssociateContextEx(Handle, hIMC2, ImmAssociateContextExFlags.IACE_DEFAULT);
 
                     base.WndProc(ref m);
