@@ -2213,7 +2213,10 @@ namespace ListViewCALRALIXControl
 
                         // Each cell's own BackColor fills its band, inset 1 px from the left grid
                         // line in every column except column 0.
-                        g.FillRectangle(new SolidBrush(Items[i].SubItems[item.Index].BackColor), Xtmp + (item.Index == 0 ? 0 : 1), Ytmp - 1, item.Width - (item.Index == 0 ? 0 : 1), Header.Height - 1);
+                        using (SolidBrush brush_Cell = new SolidBrush(Items[i].SubItems[item.Index].BackColor))
+                        {
+                            g.FillRectangle(brush_Cell, Xtmp + (item.Index == 0 ? 0 : 1), Ytmp - 1, item.Width - (item.Index == 0 ? 0 : 1), Header.Height - 1);
+                        }
 
                         //出力OFF状態のアイコン_左列表示
                         if (item.Index == 0)
@@ -2222,10 +2225,10 @@ namespace ListViewCALRALIXControl
                             // in the icon area.
                             if (!Items[i].IsOutputCSV)
                             {
-                                g.FillRectangle(new SolidBrush(Color.White), 5, Ytmp + 5, 5, Header.Height - 13);
-                                g.FillRectangle(new SolidBrush(Color.White), 11, Ytmp + 5, 5, Header.Height - 13);
-                                g.FillRectangle(new SolidBrush(Color.Red), 6, Ytmp + 6, 3, Header.Height - 15);
-                                g.FillRectangle(new SolidBrush(Color.Red), 12, Ytmp + 6, 3, Header.Height - 15);
+                                g.FillRectangle(Brushes.White, 5, Ytmp + 5, 5, Header.Height - 13);
+                                g.FillRectangle(Brushes.White, 11, Ytmp + 5, 5, Header.Height - 13);
+                                g.FillRectangle(Brushes.Red, 6, Ytmp + 6, 3, Header.Height - 15);
+                                g.FillRectangle(Brushes.Red, 12, Ytmp + 6, 3, Header.Height - 15);
                             }
                         }
                         //登録番号アイコン_左列表示
@@ -2235,10 +2238,10 @@ namespace ListViewCALRALIXControl
                             // marker in the icon area.
                             if (Items[i].IsRegistrationNumber)
                             {
-                                g.FillRectangle(new SolidBrush(Color.White), 3, Ytmp + 2, 10, 10);
-                                g.FillRectangle(new SolidBrush(Color.ForestGreen), 4, Ytmp + 3, 8, 8);
-                                g.FillRectangle(new SolidBrush(Color.White), 5, Ytmp + 4, 6, 2);
-                                g.FillRectangle(new SolidBrush(Color.White), 7, Ytmp + 5, 2, 5);
+                                g.FillRectangle(Brushes.White, 3, Ytmp + 2, 10, 10);
+                                g.FillRectangle(Brushes.ForestGreen, 4, Ytmp + 3, 8, 8);
+                                g.FillRectangle(Brushes.White, 5, Ytmp + 4, 6, 2);
+                                g.FillRectangle(Brushes.White, 7, Ytmp + 5, 2, 5);
                             }
                         }
 
