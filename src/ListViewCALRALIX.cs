@@ -1618,6 +1618,7 @@ namespace ListViewCALRALIXControl
                         Max = size.Width + 4 + (selectHeaderIndex == 0 ? ICON_WIDTH : 0);
                     }
                 }
+                g.Dispose();
 
                 Header.Items[selectHeaderIndex].Width = 4 == Max ? 1 : Max;
 
