@@ -3367,8 +3367,8 @@ namespace ListViewCALRALIXControl
 
             // Animate(550) ticks every 10 ms through frames 0–55. During frames 0–9 the label
             // slides down a tenth of its height per frame, so a 40 px label goes through y = -40,
-            // -36, … -4. At frame 55 it is removed, and focus is returned to the control if the
-            // control had it. Each banner has its own timer, so several can overlap.
+            // -36, … -4. At frame 55 it is removed and disposed, and focus is returned to the control
+            // if the control had it. Each banner has its own timer, so several can overlap.
             Animate(550, (frame, frequency) =>
             {
                 if (frame < 10)
@@ -3379,6 +3379,7 @@ namespace ListViewCALRALIXControl
                 {
                     bool f = this.Focused;
                     this.Controls.Remove(msg);
+                    msg.Dispose();
                     if (f)
                     {
                         this.Focus();
