@@ -2951,7 +2951,7 @@ namespace ListViewCALRALIXControl
             // PasteData splits the clipboard text into a grid, and here Length serves as its
             // column count, Count as its row count and Value(x, y) as one cell. A single value
             // fills every selected cell, while a block is placed from one corner under the shape
-            // rules below.
+            // rules below. Without text on the clipboard nothing happens.
             if (Clipboard.ContainsText())
             {
                 int toX = 0;
@@ -3167,6 +3167,10 @@ namespace ListViewCALRALIXControl
                         }
                     }
                 }
+            }
+            else
+            {
+                return;
             }
 
             // OnCalc lets the host recompute totals after cell text has changed.
