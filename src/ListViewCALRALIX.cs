@@ -1268,7 +1268,7 @@ namespace ListViewCALRALIXControl
         #endregion IME LParam
 
         private IntPtr himc = IntPtr.Zero;
-        private IntPtr hIMC2 = IntPtr.Zero;
+        private IntPtr createdHimc = IntPtr.Zero;
 
         /// <summary>
         /// Hand-off flags set by EditTextBox_KeyDown. ReleaseEdit copies isEnter into isEdit, so
@@ -2550,11 +2550,11 @@ namespace ListViewCALRALIXControl
                 // IACE_DEFAULT before default processing.
                 case WM_IME_SETCONTEXT:
                     //IMEを取得するために無いとだめだった
-                    if (hIMC2 == IntPtr.Zero)
+                    if (createdHimc == IntPtr.Zero)
                     {
-                        hIMC2 = ImmCreateContext();
+                        createdHimc = ImmCreateContext();
                     }
-                    ImmAssociateContextEx(Handle, hIMC2, ImmAssociateContextExFlags.IACE_DEFAULT);
+                    ImmAssociateContextEx(Handle, createdHimc, ImmAssociateContextExFlags.IACE_DEFAULT);
 
                     base.WndProc(ref m);
                     break;
