@@ -478,20 +478,20 @@ namespace ListViewCALRALIXControl
             // string under IsOutput) throws InvalidCastException. A null under IsOutput,
             // IsResistNum, ImageScale or ImageRotate fails as well. The key for the registration
             // flag is IsResistNum.
-            string path = (string)getParam(Params, "Path", string.Empty);
+            string path = (string)getParam(Params, ListViewCALRALIXConst.PARAM_PATH, string.Empty);
             // Without a FileName a fresh GUID is used, so such a row gets a CALRALIXFile of its own
             // that no other row shares.
-            string fname = (string)getParam(Params, "FileName", Guid.NewGuid().ToString());
-            string dataType = (string)getParam(Params, "Type", string.Empty);
-            string dataTypeSub = (string)getParam(Params, "TypeSub", string.Empty);
-            bool output = (bool)getParam(Params, "IsOutput", true);
-            bool isRegistNum = (bool)getParam(Params, "IsResistNum", false);
-            string uid = (string)getParam(Params, "UID", Guid.NewGuid().ToString());
-            string puid = (string)getParam(Params, "PUID", string.Empty);
-            int scale = (int)getParam(Params, "ImageScale", 0);
-            int rotate = (int)getParam(Params, "ImageRotate", 0);
-            string position = (string)getParam(Params, "Position", string.Empty);
-            object tag = getParam(Params, "tag", null);
+            string fname = (string)getParam(Params, ListViewCALRALIXConst.PARAM_FILENAME, Guid.NewGuid().ToString());
+            string dataType = (string)getParam(Params, ListViewCALRALIXConst.PARAM_TYPE, string.Empty);
+            string dataTypeSub = (string)getParam(Params, ListViewCALRALIXConst.PARAM_TYPE_SUB, string.Empty);
+            bool output = (bool)getParam(Params, ListViewCALRALIXConst.PARAM_ISOUTPUT, true);
+            bool isRegistNum = (bool)getParam(Params, ListViewCALRALIXConst.PARAM_IS_RESIST_NUM, false);
+            string uid = (string)getParam(Params, ListViewCALRALIXConst.PARAM_UID, Guid.NewGuid().ToString());
+            string puid = (string)getParam(Params, ListViewCALRALIXConst.PARAM_PUID, string.Empty);
+            int scale = (int)getParam(Params, ListViewCALRALIXConst.PARAM_IMAGESCALE, 0);
+            int rotate = (int)getParam(Params, ListViewCALRALIXConst.PARAM_IMAGEROTATE, 0);
+            string position = (string)getParam(Params, ListViewCALRALIXConst.PARAM_POSITION, string.Empty);
+            object tag = getParam(Params, ListViewCALRALIXConst.PARAM_TAG, null);
 
             // A row with a PUID attaches to its parent's record, and a root row uses its own UID.
             // For example, UID u1 with no PUID gives record u1, and a child with PUID u1 also
