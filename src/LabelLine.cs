@@ -140,7 +140,7 @@ namespace ListViewCALRALIXControl
             // 線を描画
             using (Pen pen = new Pen(targetColor, _lineThickness))
             {
-                e.Graphics.DrawLine(pen, x, (int)lineY, (x + textSize.Width)+1, (int)lineY);
+                e.Graphics.DrawLine(pen, x, lineY, (x + textSize.Width)+1, lineY);
             }
         }
 

@@ -1806,7 +1806,7 @@ namespace ListViewCALRALIXControl
                 // row + floor((y + 1) / rowHeight) - 1. With 24 px rows and vScroll.Value 5, y =
                 // 30 gives 5 and y = 50 gives 6. sx stays -1 when the click lies right of the last
                 // column.
-                int sy = vScroll.Value + (int)((Pt.Y + 1) / Header.Height) - 1;
+                int sy = vScroll.Value + (Pt.Y + 1) / Header.Height - 1;
                 int minx = 0;
 
                 for (int x = 0; x < Header.Items.Count; x++)
@@ -1910,7 +1910,7 @@ namespace ListViewCALRALIXControl
                 int sx = -1;
                 // Uses the same row formula as ClickSelect. A row past the end is pulled back to
                 // the last row, so dragging into the blank area below 12 rows selects row 11.
-                int sy = vScroll.Value + (int)((Pt.Y + 1) / Header.Height) - 1;
+                int sy = vScroll.Value + (Pt.Y + 1) / Header.Height - 1;
                 int minx = 0;
 
                 for (int x = 0; x < Header.Items.Count; x++)
@@ -3765,7 +3765,7 @@ namespace ListViewCALRALIXControl
                 case Keys.PageUp:
                     // A page is the number of whole rows below the header, at least 1; a 243 px
                     // panel with 24 px rows gives floor(219 / 24) = 9.
-                    addY -= (int)Math.Floor((float)(ContentsPanel.Height - Header.Height) / (float)Header.Height);
+                    addY -= (int)Math.Floor((float)(ContentsPanel.Height - Header.Height) / Header.Height);
                     if (addY == 0)
                     {
                         addY--;
@@ -3773,7 +3773,7 @@ namespace ListViewCALRALIXControl
                     ScrollMove = true;
                     break;
                 case Keys.PageDown:
-                    addY += (int)Math.Floor((float)(ContentsPanel.Height - Header.Height) / (float)Header.Height);
+                    addY += (int)Math.Floor((float)(ContentsPanel.Height - Header.Height) / Header.Height);
                     if (addY == 0)
                     {
                         addY++;
