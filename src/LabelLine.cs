@@ -79,7 +79,7 @@ namespace ListViewCALRALIXControl
             base.OnPaint(e);
 
             // アンダーライン表示条件を判定
-            if (!(Checked == true || (Checked == false && _isMouseOver)))
+            if (!(Checked || _isMouseOver))
                 return;
 
             // Reached only when Checked is true or the pointer is over the control, because the

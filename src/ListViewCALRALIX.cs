@@ -1886,10 +1886,10 @@ namespace ListViewCALRALIXControl
                 // offset by hScroll.Value, because the panel itself is shifted left by that
                 // amount. With hScroll.Value 200 and a 695 px viewport, x below 250 or above 845
                 // starts auto-scrolling.
-                mouseHoverTop = Pt.Y < 50 ? true : false;
-                mouseHoverBottom = Pt.Y > ContentsBasePanel.Height - 50 ? true : false;
-                mouseHoverLeft = Pt.X < (hScroll.Value + 50) ? true : false;
-                mouseHoverRight = Pt.X > (ContentsBasePanel.Width + hScroll.Value - 50) ? true : false;
+                mouseHoverTop = Pt.Y < 50;
+                mouseHoverBottom = Pt.Y > ContentsBasePanel.Height - 50;
+                mouseHoverLeft = Pt.X < (hScroll.Value + 50);
+                mouseHoverRight = Pt.X > (ContentsBasePanel.Width + hScroll.Value - 50);
 
                 if (mouseHoverTop || mouseHoverBottom || mouseHoverLeft || mouseHoverRight)
                 {
@@ -2586,7 +2586,7 @@ namespace ListViewCALRALIXControl
                 if (SelectedSftPos.X == -1 || (SelectedItemsRange.From.X == SelectedItemsRange.To.X && SelectedItemsRange.From.Y == SelectedItemsRange.To.Y))
                 {
                     ContextDataAdd.Enabled = true;
-                    ContextDataDelete.Enabled = Items[SelectedItems[0].Y].IsChild ? true : false;
+                    ContextDataDelete.Enabled = Items[SelectedItems[0].Y].IsChild;
                     return;
                 }
             }
@@ -3502,7 +3502,7 @@ namespace ListViewCALRALIXControl
 
             // Money mode follows moneyIndex, and columns whose header format is Right are edited
             // right-aligned.
-            editTextBox.IsMoney = SelectedItems[0].X == moneyIndex ? true : false;
+            editTextBox.IsMoney = SelectedItems[0].X == moneyIndex;
 
             if (Header.Items[SelectedItems[0].X].TextFormat == TextFormatFlags.Right)
             {
