@@ -931,7 +931,7 @@ namespace ListViewCALRALIXControl
             // Copying the delegate to a local before the null check means that a handler removed
             // on another thread between the check and the call cannot cause a
             // NullReferenceException. Every raiser below uses the same pattern.
-            EventHandler<EventArgs> Send = (EventHandler<EventArgs>)SelectedChanged;
+            EventHandler<EventArgs> Send = SelectedChanged;
             if (Send != null)
             {
                 // イベントを発生させる
@@ -947,7 +947,7 @@ namespace ListViewCALRALIXControl
         [Browsable(true)]
         protected virtual void OnValueChange(object sender, EventArgs e)
         {
-            EventHandler<EventArgs> Send = (EventHandler<EventArgs>)ValueChange;
+            EventHandler<EventArgs> Send = ValueChange;
             if (Send != null)
             {
                 // イベントを発生させる
@@ -963,7 +963,7 @@ namespace ListViewCALRALIXControl
         [Browsable(true)]
         protected virtual void OnExplorerShow(object sender, EventArgs e)
         {
-            EventHandler<EventArgs> Send = (EventHandler<EventArgs>)ExplorerShow;
+            EventHandler<EventArgs> Send = ExplorerShow;
             if (Send != null)
             {
                 // イベントを発生させる
@@ -979,7 +979,7 @@ namespace ListViewCALRALIXControl
         [Browsable(true)]
         protected virtual void OnBatchCreate(object sender, EventArgs e)
         {
-            EventHandler<EventArgs> Send = (EventHandler<EventArgs>)BatchCreate;
+            EventHandler<EventArgs> Send = BatchCreate;
             if (Send != null)
             {
                 // イベントを発生させる
@@ -995,7 +995,7 @@ namespace ListViewCALRALIXControl
         [Browsable(true)]
         protected virtual void OnDeleteFile(object sender, EventArgs e)
         {
-            EventHandler<EventArgs> Send = (EventHandler<EventArgs>)DeleteFile;
+            EventHandler<EventArgs> Send = DeleteFile;
             if (Send != null)
             {
                 // イベントを発生させる
@@ -1013,7 +1013,7 @@ namespace ListViewCALRALIXControl
             // The change list travels as the sender argument, with EventArgs.Empty as the event
             // data, so handlers cast sender to List<FileChangeData>. SaveListEventArgs only
             // carries the list as far as this method.
-            EventHandler<EventArgs> Send = (EventHandler<EventArgs>)SaveEvent;
+            EventHandler<EventArgs> Send = SaveEvent;
             if (Send != null)
             {
                 // イベントを発生させる
@@ -1028,7 +1028,7 @@ namespace ListViewCALRALIXControl
         [Browsable(true)]
         protected virtual void OnRangeChange(EventArgs e)
         {
-            EventHandler<EventArgs> Send = (EventHandler<EventArgs>)RangeChangeEvent;
+            EventHandler<EventArgs> Send = RangeChangeEvent;
             if (Send != null)
             {
                 // イベントを発生させる
@@ -1043,7 +1043,7 @@ namespace ListViewCALRALIXControl
         [Browsable(true)]
         protected virtual void OnCalc(EventArgs e)
         {
-            EventHandler<EventArgs> Send = (EventHandler<EventArgs>)CalcEvent;
+            EventHandler<EventArgs> Send = CalcEvent;
             if (Send != null)
             {
                 // イベントを発生させる
