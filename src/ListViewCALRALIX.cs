@@ -2517,9 +2517,9 @@ namespace ListViewCALRALIXControl
         {
             // Opens or closes the IME on this window's input context and releases the context
             // handle straight afterwards.
-            IntPtr hwnd = ImmGetContext(this.Handle);
-            ImmSetOpenStatus(hwnd, OpenFlag);
-            ImmReleaseContext(this.Handle, hwnd);
+            IntPtr hIMC = ImmGetContext(this.Handle);
+            ImmSetOpenStatus(hIMC, OpenFlag);
+            ImmReleaseContext(this.Handle, hIMC);
         }
         protected override void WndProc(ref Message m)
         {
