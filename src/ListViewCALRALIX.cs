@@ -2337,14 +2337,14 @@ namespace ListViewCALRALIXControl
                     // children with ParentUID u1.
                     if ((SelectedItemsRange.From.X == SelectedItemsRange.To.X && SelectedItemsRange.From.Y == SelectedItemsRange.To.Y) || (SelectedSftPos.X == -1 && SelectedSftPos.Y == -1))
                     {
-                        var hash = Items[SelectedItems[0].Y].FilePath;
+                        var filePath = Items[SelectedItems[0].Y].FilePath;
                         var recordId = string.IsNullOrEmpty(Items[SelectedItems[0].Y].ParentUID) ? Items[SelectedItems[0].Y].UID : Items[SelectedItems[0].Y].ParentUID;
 
                         for (int j = Stemp; j < Items.Count; j++)
                         {
                             if (Items[j].UID == recordId || Items[j].ParentUID == recordId)
                             {
-                                if (Items[j].FilePath == hash)
+                                if (Items[j].FilePath == filePath)
                                 {
                                     for (int i = 0; i < Header.Items.Count; i++)
                                     {
