@@ -4831,7 +4831,7 @@ namespace ListViewCALRALIXControl
                 IntPtr inputLocaleIdentifier = GetKeyboardLayout(0);
 
                 StringBuilder result = new StringBuilder();
-                ToUnicodeEx(virtualKeyCode, scanCode, keyboardState, result, (int)5, (uint)0, inputLocaleIdentifier);
+                ToUnicodeEx(virtualKeyCode, scanCode, keyboardState, result, 5, 0, inputLocaleIdentifier);
 
                 return result.ToString();
             }
