@@ -4916,7 +4916,7 @@ namespace ListViewCALRALIXControl
             }
             else if (System.Text.RegularExpressions.Regex.IsMatch(Value, @"^[0-9]{6}"))
             {
-                Vals = new List<string>() { Value.Substring(0, 2), Value.Substring(2, 2), Value.Substring(4, 2) }.ToArray();
+                Vals = new string[] { Value.Substring(0, 2), Value.Substring(2, 2), Value.Substring(4, 2) };
             }
             else
             {
